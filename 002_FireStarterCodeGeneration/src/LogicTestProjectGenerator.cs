@@ -1,0 +1,54 @@
+using System.IO;
+using Habanero.Base;
+
+namespace FireStarter.CodeGeneration
+{
+    /// <summary>
+    /// Generates the Logic Test Project
+    /// </summary>
+    public class LogicTestProjectGenerator : ProjectGenerator
+    {
+        /// <summary>
+        /// Generates the Logic Test Project
+        /// </summary>
+        public override Result Generate()
+        {
+            // This must run first, because every later step reads ProjectPath, ProjectName and the
+            // solution settings.
+            CheckRequiredPropertiesSet();
+            //Create the directories that we will need
+            Directory.CreateDirectory(ProjectPath);
+            //Create the assemblyInfo
+            TemplateLoader templateLoader = new TemplateLoader();
+            string assemblyInfoString = templateLoader.GetAssemblyInfo(ProjectName);
+            // The path is relative to ProjectPath, so the file lands in a Properties subfolder.
+            Utilities.CreateFile(ProjectPath, @"Properties\AssemblyInfo.cs", assemblyInfoString);
+            //Add the project
+            string projectFilePath = Path.Combine(ProjectPath, ProjectName + ".csproj");
+            ProjectFileManager fileManager = new ProjectFileManager(projectFilePath, OutputType.Library, SolutionGenerator.CodeTemplate);
+            fileManager.AddProjectReference(ModelSolution.BOProjectName, SolutionGenerator.SolutionDirectory);
+            fileManager.AddProjectReference(ModelSolution.LogicProjectName, SolutionGenerator.SolutionDirectory);
+            // The BO test project is optional, while the BO and Logic project references above are
+            // always added.
+            if (ModelSolution.BOTestProjectName != null)
+            {
+                fileManager.AddProjectReference(ModelSolution.BOTestProjectName, SolutionGenerator.SolutionDirectory);
+            }
+        
+            fileManager.AddReference(Path.Combine(SolutionGenerator.HabaneroReferencePath, "Habanero.Base.dll"));
+            fileManager.AddReference(Path.Combine(SolutionGenerator.HabaneroReferencePath, "Habanero.BO.dll"));
+            fileManager.AddReference(Path.Combine(SolutionGenerator.HabaneroReferencePath, "Habanero.DB.dll"));
+            // The nunit reference is added only when missing, which stops a duplicate when the
+            // code template already references it.
+            if (!fileManager.HasReference("nunit.framework.dll"))
+            {
+                fileManager.AddReference(Path.Combine(SolutionGenerator.HabaneroReferencePath, "nunit.framework.dll"));
+            }
+            // Nothing is written to the .csproj until this call, so every reference has to be
+            // added before it.
+            fileManager.SaveProjectFile();
+            return new Result(true);
+        }
+
+    }
+}
