@@ -49,7 +49,7 @@ namespace SchemaInfo
                 " cset.RDB$CHARACTER_SET_NAME AS field_charset" +
                 " FROM RDB$RELATION_FIELDS r" +
                 " LEFT JOIN RDB$FIELDS f ON r.RDB$FIELD_SOURCE = f.RDB$FIELD_NAME" +
-                " LEFT JOIN RDB$COLLATIONS coll ON f.RDB$COLLATION_ID = coll.RDB$COLLATION_ID" +
+                " LEFT JOIN RDB$COLLATIONS coll ON f.RDB$COLLATION_ID = coll.RDB$COLLATION_ID AND f.RDB$CHARACTER_SET_ID = coll.RDB$CHARACTER_SET_ID" +
                 " LEFT JOIN RDB$CHARACTER_SETS cset ON f.RDB$CHARACTER_SET_ID = cset.RDB$CHARACTER_SET_ID ";
 
             // A primary key is found through its constraint's index. Each index segment gives one
@@ -67,7 +67,8 @@ namespace SchemaInfo
                 "                (r.rdb$constraint_type = 'PRIMARY KEY')";
 
             // A foreign key index names the index it references in RDB$FOREIGN_KEY. Joining both
-            // indices to their segments pairs source columns with referenced columns.
+            // indices to their segments, position by position, pairs source columns with referenced
+            // columns.
             _schemaQueries.Relationships.Sql =
                 "SELECT source_index.RDB$RELATION_NAME AS TABLE_NAME,\r\n" +
                 "                     source_index.RDB$INDEX_NAME AS CONSTRAINT_NAME,\r\n" +
@@ -76,7 +77,8 @@ namespace SchemaInfo
                 "                     target_segments.RDB$FIELD_NAME AS REFERENCED_COLUMN_NAME\r\n" +
                 "                    FROM RDB$INDICES source_index JOIN RDB$INDICES target_index ON source_index.RDB$FOREIGN_KEY=target_index.RDB$INDEX_NAME\r\n" +
                 "                    JOIN RDB$INDEX_SEGMENTS source_segments ON source_index.RDB$INDEX_NAME=source_segments.RDB$iNDEX_NAME\r\n" +
-                "                    JOIN RDB$INDEX_SEGMENTS target_segments ON target_index.RDB$INDEX_NAME=target_segments.RDB$iNDEX_NAME";
+                "                    JOIN RDB$INDEX_SEGMENTS target_segments ON target_index.RDB$INDEX_NAME=target_segments.RDB$iNDEX_NAME" +
+                " AND source_segments.RDB$FIELD_POSITION=target_segments.RDB$FIELD_POSITION";
         }
 
         protected override void GetTableDetails(IDataReader reader, out string catalog, out string schema, out string tableName)
@@ -93,9 +95,8 @@ namespace SchemaInfo
         protected override void GetColumnDetails(IDataReader reader, out string columnName, out string dataType, out long dataLength, out string defaultValue, out bool isNullable)
         {
             columnName = reader["COLUMN_NAME"] as string;
-            // A column counts as nullable only when NULLABLE reads "1" after trimming. A null
-            // value reads as empty and so counts as not nullable.
-            isNullable = (Convert.ToString(reader["NULLABLE"]).Trim() == "1");
+            // RDB$NULL_FLAG is 1 for a NOT NULL column and null otherwise.
+            isNullable = (Convert.ToString(reader["NULLABLE"]).Trim() != "1");
             dataType = reader["DATA_TYPE"] as string;
             // -1 when DATA_LENGTH is absent.
             dataLength = GetReaderValue<long>(reader, "DATA_LENGTH", -1);

@@ -1,0 +1,140 @@
+using System;
+using System.Data;
+using System.Data.Odbc;
+using System.Linq;
+using FirebirdSql.Data.FirebirdClient;
+using MySqlConnector;
+using Npgsql;
+using SchemaInfo;
+using Xunit;
+
+namespace FireStarter.Tests.SchemaInfo
+{
+    /// <summary>
+    /// Reads a small schema from each database that runs here: three tables, a one-column and a
+    /// two-column foreign key, a default, a nullable and a not-null column. Connection settings
+    /// come from the environment; the defaults are those tests/run.sh sets up.
+    /// </summary>
+    public class LoaderTests
+    {
+        private static readonly string[] Schema =
+        {
+            "CREATE TABLE customer (id INT NOT NULL PRIMARY KEY, name VARCHAR(50) NOT NULL, note VARCHAR(100), status VARCHAR(10) DEFAULT 'new')",
+            "CREATE TABLE product (prod_code VARCHAR(10) NOT NULL, prod_version INT NOT NULL, PRIMARY KEY (prod_code, prod_version))",
+            "CREATE TABLE order_line (id INT NOT NULL PRIMARY KEY, customer_id INT NOT NULL, product_code VARCHAR(10), product_version INT, " +
+            "CONSTRAINT fk_line_customer FOREIGN KEY (customer_id) REFERENCES customer (id), " +
+            "CONSTRAINT fk_line_product FOREIGN KEY (product_code, product_version) REFERENCES product (prod_code, prod_version))",
+        };
+
+        internal static string Setting(string name, string defaultValue)
+        {
+            return Environment.GetEnvironmentVariable(name) ?? defaultValue;
+        }
+
+        internal static IDbConnection OpenWithSchema(IDbConnection connection)
+        {
+            connection.Open();
+            foreach (string table in new[] { "order_line", "product", "customer" })
+            {
+                try { Execute(connection, "DROP TABLE " + table); }
+                catch (Exception) { /* not there yet */ }
+            }
+            foreach (string sql in Schema) Execute(connection, sql);
+            return connection;
+        }
+
+        private static void Execute(IDbConnection connection, string sql)
+        {
+            using (IDbCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                command.ExecuteNonQuery();
+            }
+        }
+
+        internal static IDbConnection MySqlConnection()
+        {
+            return new MySqlConnection(Setting("FS_MYSQL", "Server=localhost;Database=firestarter_test;User ID=firestarter;Password=firestarter"));
+        }
+
+        internal static IDbConnection PostgreSqlConnection()
+        {
+            return new NpgsqlConnection(Setting("FS_POSTGRESQL", "Host=localhost;Database=firestarter_test;Username=firestarter;Password=firestarter"));
+        }
+
+        internal static IDbConnection FirebirdConnection()
+        {
+            return new FbConnection(Setting("FS_FIREBIRD", "DataSource=localhost;Database=/var/lib/firebird/3.0/data/firestarter_test.fdb;User=SYSDBA;Password="
+                + Setting("FS_FIREBIRD_PASSWORD", "")));
+        }
+
+        private static TableInfo Table(DatabaseInfo database, string name)
+        {
+            return database.Tables.Single(t => string.Equals(t.TableName, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static string[] Names(System.Collections.Generic.IEnumerable<ColumnInfo> columns)
+        {
+            return columns.Select(c => c.ColumnName.ToLower()).ToArray();
+        }
+
+        private static void AssertSchema(IDbConnection connection, bool hasDefaults)
+        {
+            using (OpenWithSchema(connection))
+            {
+                DatabaseInfo database = Loader.GetSchemaInfo(connection, null, null);
+
+                Assert.Equal(new[] { "customer", "order_line", "product" },
+                    database.Tables.Select(t => t.TableName.ToLower()).OrderBy(n => n).ToArray());
+                TableInfo customer = Table(database, "customer");
+                Assert.Equal(new[] { "id", "name", "note", "status" }, Names(customer.Columns));
+                ColumnInfo name = customer.Columns[1];
+                Assert.Contains("CHAR", name.DataType.ToUpper());
+                Assert.Equal(50, name.DataLength);
+                Assert.False(name.Nullable);
+                Assert.True(customer.Columns[2].Nullable);
+                if (hasDefaults) Assert.Contains("new", customer.Columns[3].DefaultValue);
+                Assert.Equal(new[] { "id" }, Names(customer.PrimaryKey));
+                Assert.Same(customer.Columns[0], customer.PrimaryKey[0]);
+                Assert.Equal(new[] { "prod_code", "prod_version" }, Names(Table(database, "product").PrimaryKey));
+
+                TableInfo line = Table(database, "order_line");
+                Assert.Empty(customer.Relationships);
+                Assert.Equal(2, line.Relationships.Count);
+                RelationshipInfo toCustomer = line.Relationships.Single(r => r.ReferencedTable == customer);
+                Assert.Equal("customer_id", toCustomer.RelatedColumns.Single().Column.ColumnName.ToLower());
+                Assert.Equal("id", toCustomer.RelatedColumns.Single().RelatedColumn.ToLower());
+                RelationshipInfo toProduct = line.Relationships.Single(r => r.ReferencedTable == Table(database, "product"));
+                Assert.Equal(new[] { "product_code:prod_code", "product_version:prod_version" },
+                    toProduct.RelatedColumns.Select(c => (c.Column.ColumnName + ":" + c.RelatedColumn).ToLower()).ToArray());
+                Assert.True(line.isForeignKeyColumn(line.Columns[1]));
+                Assert.False(line.isForeignKeyColumn(line.Columns[0]));
+            }
+        }
+
+        [Fact]
+        public void GetSchemaInfo_MySql_ReadsTablesColumnsKeysAndForeignKeys()
+        {
+            AssertSchema(MySqlConnection(), true);
+        }
+
+        [Fact]
+        public void GetSchemaInfo_PostgreSql_ReadsTablesColumnsKeysAndForeignKeys()
+        {
+            AssertSchema(PostgreSqlConnection(), true);
+        }
+
+        [Fact]
+        public void GetSchemaInfo_Firebird_ReadsTrimmedTablesColumnsKeysAndForeignKeys()
+        {
+            // The given query reads defaults as compiled BLR, which comes back as no text.
+            AssertSchema(FirebirdConnection(), false);
+        }
+
+        [Fact]
+        public void GetSchemaInfo_UnknownConnection_GivesNull()
+        {
+            Assert.Null(Loader.GetSchemaInfo(new OdbcConnection(), null, null));
+        }
+    }
+}
