@@ -1,0 +1,10 @@
+namespace FireStarter.Base
+{
+    /// <summary>
+    /// How serious an error message is.
+    /// </summary>
+    internal enum MessageLevel
+    {
+        Error
+    }
+}

@@ -1,0 +1,9 @@
+namespace FireStarter.BO.Generic
+{
+    internal interface IInitialisable
+    {
+        void Initialise();
+
+        bool IsInitialised { get; }
+    }
+}
