@@ -76,6 +76,16 @@ namespace FireStarter.BO.Base
             return childCollection;
         }
 
+        /// <summary>
+        /// A part holding one child object, whose parent becomes this object.
+        /// </summary>
+        public Reference<T> AddReference<T>(string name) where T : class, IViewableClass
+        {
+            Reference<T> reference = new Reference<T>(this, name);
+            AddPart(reference);
+            return reference;
+        }
+
         private void AddPart(IObjectPart part)
         {
             _parts[part.PropertyName] = part;

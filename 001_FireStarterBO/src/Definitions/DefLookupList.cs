@@ -153,8 +153,8 @@ namespace FireStarter.BO.Definitions
         }
 
         /// <summary>
-        /// Called when the lookup class changes. With no class, the existing sort column choices
-        /// are cleared in place.
+        /// Called when the lookup class changes. With no class, the sort column lets go of the
+        /// choices, which are the previous class's own property list.
         /// </summary>
         private void InitialiseSortColumn()
         {
@@ -165,7 +165,7 @@ namespace FireStarter.BO.Definitions
             }
             else
             {
-                _sortColumn.LookupCollection.Clear();
+                _sortColumn.LookupCollection = null;
             }
         }
 

@@ -12,8 +12,6 @@ namespace FireStarter.BO.Generic
 
         bool Remove(IViewableClass viewableClass);
 
-        void Clear();
-
         IViewableClass this[int index] { get; }
 
         event EventHandler<ChildrenEventArgs> Added;
