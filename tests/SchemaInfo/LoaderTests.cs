@@ -8,6 +8,9 @@ using Npgsql;
 using SchemaInfo;
 using Xunit;
 
+// The tests share one database on each server, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace FireStarter.Tests.SchemaInfo
 {
     /// <summary>
@@ -19,11 +22,11 @@ namespace FireStarter.Tests.SchemaInfo
     {
         private static readonly string[] Schema =
         {
-            "CREATE TABLE customer (id INT NOT NULL PRIMARY KEY, name VARCHAR(50) NOT NULL, note VARCHAR(100), status VARCHAR(10) DEFAULT 'new')",
-            "CREATE TABLE product (prod_code VARCHAR(10) NOT NULL, prod_version INT NOT NULL, PRIMARY KEY (prod_code, prod_version))",
-            "CREATE TABLE order_line (id INT NOT NULL PRIMARY KEY, customer_id INT NOT NULL, product_code VARCHAR(10), product_version INT, " +
-            "CONSTRAINT fk_line_customer FOREIGN KEY (customer_id) REFERENCES customer (id), " +
-            "CONSTRAINT fk_line_product FOREIGN KEY (product_code, product_version) REFERENCES product (prod_code, prod_version))",
+            "CREATE TABLE customer (CustomerID INT NOT NULL PRIMARY KEY, Name VARCHAR(50) NOT NULL, Note VARCHAR(100), Status VARCHAR(10) DEFAULT 'new', Rating INT DEFAULT 3)",
+            "CREATE TABLE product (ProdCode VARCHAR(10) NOT NULL, ProdVersion INT NOT NULL, PRIMARY KEY (ProdCode, ProdVersion))",
+            "CREATE TABLE order_line (OrderLineID INT NOT NULL PRIMARY KEY, CustomerID INT NOT NULL, ProdCode VARCHAR(10), ProdVersion INT, " +
+            "CONSTRAINT fk_line_customer FOREIGN KEY (CustomerID) REFERENCES customer (CustomerID), " +
+            "CONSTRAINT fk_line_product FOREIGN KEY (ProdCode, ProdVersion) REFERENCES product (ProdCode, ProdVersion))",
         };
 
         internal static string Setting(string name, string defaultValue)
@@ -87,25 +90,26 @@ namespace FireStarter.Tests.SchemaInfo
                 Assert.Equal(new[] { "customer", "order_line", "product" },
                     database.Tables.Select(t => t.TableName.ToLower()).OrderBy(n => n).ToArray());
                 TableInfo customer = Table(database, "customer");
-                Assert.Equal(new[] { "id", "name", "note", "status" }, Names(customer.Columns));
+                Assert.Equal(new[] { "customerid", "name", "note", "status", "rating" }, Names(customer.Columns));
                 ColumnInfo name = customer.Columns[1];
                 Assert.Contains("CHAR", name.DataType.ToUpper());
                 Assert.Equal(50, name.DataLength);
                 Assert.False(name.Nullable);
                 Assert.True(customer.Columns[2].Nullable);
-                if (hasDefaults) Assert.Contains("new", customer.Columns[3].DefaultValue);
-                Assert.Equal(new[] { "id" }, Names(customer.PrimaryKey));
+                if (hasDefaults) Assert.Equal(new[] { "new", "3" }, new[] { customer.Columns[3].DefaultValue, customer.Columns[4].DefaultValue });
+                Assert.Null(customer.Columns[2].DefaultValue);
+                Assert.Equal(new[] { "customerid" }, Names(customer.PrimaryKey));
                 Assert.Same(customer.Columns[0], customer.PrimaryKey[0]);
-                Assert.Equal(new[] { "prod_code", "prod_version" }, Names(Table(database, "product").PrimaryKey));
+                Assert.Equal(new[] { "prodcode", "prodversion" }, Names(Table(database, "product").PrimaryKey));
 
                 TableInfo line = Table(database, "order_line");
                 Assert.Empty(customer.Relationships);
                 Assert.Equal(2, line.Relationships.Count);
                 RelationshipInfo toCustomer = line.Relationships.Single(r => r.ReferencedTable == customer);
-                Assert.Equal("customer_id", toCustomer.RelatedColumns.Single().Column.ColumnName.ToLower());
-                Assert.Equal("id", toCustomer.RelatedColumns.Single().RelatedColumn.ToLower());
+                Assert.Equal("customerid:customerid", (toCustomer.RelatedColumns.Single().Column.ColumnName + ":"
+                    + toCustomer.RelatedColumns.Single().RelatedColumn).ToLower());
                 RelationshipInfo toProduct = line.Relationships.Single(r => r.ReferencedTable == Table(database, "product"));
-                Assert.Equal(new[] { "product_code:prod_code", "product_version:prod_version" },
+                Assert.Equal(new[] { "prodcode:prodcode", "prodversion:prodversion" },
                     toProduct.RelatedColumns.Select(c => (c.Column.ColumnName + ":" + c.RelatedColumn).ToLower()).ToArray());
                 Assert.True(line.isForeignKeyColumn(line.Columns[1]));
                 Assert.False(line.isForeignKeyColumn(line.Columns[0]));

@@ -10,11 +10,13 @@ namespace FireStarter.BO.Definitions
     {
         private readonly DefObjectTypes<DefControlMapperType> _allControlMapperTypes = new DefObjectTypes<DefControlMapperType>(null);
         private readonly Reference<DefAssembly> _defaultAssembly;
+        private readonly Reference<DefDatabaseConfig> _databaseConfig;
 
         public DefProjectSettings()
         {
             _defaultAssembly = AddReference<DefAssembly>("DefaultAssembly");
             _defaultAssembly.Value = new DefAssembly();
+            _databaseConfig = AddReference<DefDatabaseConfig>("DatabaseConfig");
             TableNamePrefix = "";
         }
 
@@ -39,6 +41,15 @@ namespace FireStarter.BO.Definitions
         public DefAssembly DefaultAssembly
         {
             get { return _defaultAssembly.Value; }
+        }
+
+        /// <summary>
+        /// Null until a database is set.
+        /// </summary>
+        public DefDatabaseConfig DatabaseConfig
+        {
+            get { return _databaseConfig.Value; }
+            set { _databaseConfig.Value = value; }
         }
 
         public bool FormFieldsPopulateAll { get; set; }

@@ -4,6 +4,7 @@ using System.Xml;
 using FireStarter.BO.Definitions;
 using Habanero.Base;
 using Habanero.BO;
+using ClassDefinition = Habanero.BO.ClassDefinition;
 
 namespace FireStarter.BO.Xml
 {
@@ -377,7 +378,7 @@ namespace FireStarter.BO.Xml
             }
             XmlUtilities.setXmlAttribute(uiGridPropertyDefElement, "editable", defUiGridColumn.Editable, true);
             XmlUtilities.setXmlAttribute(uiGridPropertyDefElement, "width", defUiGridColumn.Width, 100);
-            XmlUtilities.setXmlAttribute(uiGridPropertyDefElement, "alignment", defUiGridColumn.Alignment, ClassDefinition.UIGridColumn.PropAlignment.Left);
+            XmlUtilities.setXmlAttribute(uiGridPropertyDefElement, "alignment", defUiGridColumn.Alignment, ClassDefinition.UIGridColumn.PropAlignment.left);
             
             foreach (DefKeyValuePair defKeyValuePair in defUiGridColumn.Parameters)
             {
