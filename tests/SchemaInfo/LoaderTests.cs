@@ -24,7 +24,7 @@ namespace FireStarter.Tests.SchemaInfo
         {
             "CREATE TABLE customer (CustomerID INT NOT NULL PRIMARY KEY, Name VARCHAR(50) NOT NULL, Note VARCHAR(100), Status VARCHAR(10) DEFAULT 'new', Rating INT DEFAULT 3)",
             "CREATE TABLE product (ProdCode VARCHAR(10) NOT NULL, ProdVersion INT NOT NULL, PRIMARY KEY (ProdCode, ProdVersion))",
-            "CREATE TABLE order_line (OrderLineID INT NOT NULL PRIMARY KEY, CustomerID INT NOT NULL, ProdCode VARCHAR(10), ProdVersion INT, " +
+            "CREATE TABLE orderline (OrderLineID INT NOT NULL PRIMARY KEY, CustomerID INT NOT NULL, ProdCode VARCHAR(10), ProdVersion INT, " +
             "CONSTRAINT fk_line_customer FOREIGN KEY (CustomerID) REFERENCES customer (CustomerID), " +
             "CONSTRAINT fk_line_product FOREIGN KEY (ProdCode, ProdVersion) REFERENCES product (ProdCode, ProdVersion))",
         };
@@ -37,7 +37,7 @@ namespace FireStarter.Tests.SchemaInfo
         internal static IDbConnection OpenWithSchema(IDbConnection connection)
         {
             connection.Open();
-            foreach (string table in new[] { "order_line", "product", "customer" })
+            foreach (string table in new[] { "orderline", "product", "customer" })
             {
                 try { Execute(connection, "DROP TABLE " + table); }
                 catch (Exception) { /* not there yet */ }
@@ -87,7 +87,7 @@ namespace FireStarter.Tests.SchemaInfo
             {
                 DatabaseInfo database = Loader.GetSchemaInfo(connection, null, null);
 
-                Assert.Equal(new[] { "customer", "order_line", "product" },
+                Assert.Equal(new[] { "customer", "orderline", "product" },
                     database.Tables.Select(t => t.TableName.ToLower()).OrderBy(n => n).ToArray());
                 TableInfo customer = Table(database, "customer");
                 Assert.Equal(new[] { "customerid", "name", "note", "status", "rating" }, Names(customer.Columns));
@@ -102,7 +102,7 @@ namespace FireStarter.Tests.SchemaInfo
                 Assert.Same(customer.Columns[0], customer.PrimaryKey[0]);
                 Assert.Equal(new[] { "prodcode", "prodversion" }, Names(Table(database, "product").PrimaryKey));
 
-                TableInfo line = Table(database, "order_line");
+                TableInfo line = Table(database, "orderline");
                 Assert.Empty(customer.Relationships);
                 Assert.Equal(2, line.Relationships.Count);
                 RelationshipInfo toCustomer = line.Relationships.Single(r => r.ReferencedTable == customer);

@@ -18,6 +18,7 @@ namespace FireStarter.BO.Definitions
         private readonly ChildCollection<DefUis> _uis;
         private readonly ChildCollection<DefKeys> _keys;
         private readonly Reference<DefPrimaryKey> _primaryKey;
+        private readonly Reference<DefSuperClassDesc> _superClassDesc;
 
         public DefClass()
         {
@@ -39,6 +40,8 @@ namespace FireStarter.BO.Definitions
             _keys.Value = new DefKeys();
             _primaryKey = AddReference<DefPrimaryKey>("PrimaryKey");
             _primaryKey.Value = new DefPrimaryKey();
+            _superClassDesc = AddReference<DefSuperClassDesc>("SuperClassDesc");
+            _superClassDesc.Value = new DefSuperClassDesc();
         }
 
         public string ClassName
@@ -81,9 +84,12 @@ namespace FireStarter.BO.Definitions
         }
 
         /// <summary>
-        /// Null for a class with no super class.
+        /// Says which class, if any, this class inherits from.
         /// </summary>
-        public DefSuperClassDesc SuperClassDesc { get; set; }
+        public DefSuperClassDesc SuperClassDesc
+        {
+            get { return _superClassDesc.Value; }
+        }
 
         public DefProperties Properties
         {
@@ -104,7 +110,7 @@ namespace FireStarter.BO.Definitions
             {
                 ViewableColCol<DefProperty, DefClass> properties = new ViewableColCol<DefProperty, DefClass>("Properties");
                 properties.AddCollection(Properties);
-                if (SuperClassDesc != null && SuperClassDesc.HasSuperClass)
+                if (SuperClassDesc.HasSuperClass)
                 {
                     properties.AddCollection(SuperClassDesc.SuperClass.FullPropertiesList);
                 }
