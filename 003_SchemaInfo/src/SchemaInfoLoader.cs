@@ -46,6 +46,14 @@ namespace SchemaInfo
             return (T)Convert.ChangeType(value, typeof(T));
         }
 
+        /// <summary>
+        /// The loaded table of that schema and name; a null schema and an empty one are the same.
+        /// </summary>
+        protected TableInfo FindTable(string schema, string tableName)
+        {
+            return _databaseInfo.Tables.Find(t => t.TableName == tableName && (t.Schema ?? "") == (schema ?? ""));
+        }
+
         protected void AddColumnToPrimaryKey(TableInfo table, string columnName)
         {
             ColumnInfo column = table.Columns.Find(c => c.ColumnName == columnName);
@@ -61,7 +69,7 @@ namespace SchemaInfo
             RelationshipInfo relationship = table.Relationships.Find(r => r.RelationshipName == constraintName);
             if (relationship == null)
             {
-                TableInfo related = _databaseInfo.Tables.Find(t => t.TableName == referencedTable && (t.Schema ?? "") == (referencedSchema ?? ""))
+                TableInfo related = FindTable(referencedSchema, referencedTable)
                     ?? new TableInfo(referencedTable, referencedTable, null, referencedSchema);
                 relationship = new RelationshipInfo(constraintName, related);
                 table.Relationships.Add(relationship);

@@ -100,7 +100,7 @@ namespace SchemaInfo
             {
                 string catalog, schema, tableName;
                 GetTableDetails(reader, out catalog, out schema, out tableName);
-                TableInfo owner = _databaseInfo.Tables.Find(t => t.TableName == tableName && (t.Schema ?? "") == (schema ?? ""));
+                TableInfo owner = FindTable(schema, tableName);
                 if (owner == null || (tableInfo != null && owner != tableInfo)) return;
                 string columnName, referencedSchema, referencedTable, referencedColumn, constraintName;
                 GetRelationshipDetails(reader, out columnName, out referencedSchema, out referencedTable, out referencedColumn, out constraintName);
