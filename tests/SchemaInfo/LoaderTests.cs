@@ -65,9 +65,10 @@ namespace FireStarter.Tests.SchemaInfo
             return new NpgsqlConnection(Setting("FS_POSTGRESQL", "Host=localhost;Database=firestarter_test;Username=firestarter;Password=firestarter"));
         }
 
+        // No pooling: the driver's pool-cleanup timer fires after the runner has unloaded the tests, and Mono hangs.
         internal static IDbConnection FirebirdConnection()
         {
-            return new FbConnection(Setting("FS_FIREBIRD", "DataSource=localhost;Database=/var/lib/firebird/3.0/data/firestarter_test.fdb;User=SYSDBA;Password="
+            return new FbConnection(Setting("FS_FIREBIRD", "DataSource=localhost;Database=/var/lib/firebird/3.0/data/firestarter_test.fdb;Pooling=false;User=SYSDBA;Password="
                 + Setting("FS_FIREBIRD_PASSWORD", "")));
         }
 
