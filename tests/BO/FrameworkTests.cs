@@ -1,5 +1,7 @@
+using System;
 using System.Collections;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using FireStarter.Base;
 using FireStarter.BO.Base;
 using Xunit;
@@ -111,6 +113,14 @@ namespace FireStarter.Tests.BO
             Assert.Equal(new[] { "y", "z" }, Descriptions(converted));
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference[] ViewsNothingHolds(Items source)
+        {
+            ViewableColCol<Item, Owner> all = new ViewableColCol<Item, Owner>("All");
+            all.AddCollection(source);
+            return new[] { new WeakReference(new FilteredCol<Item, Owner>(source, i => true)), new WeakReference(all) };
+        }
+
         [Fact]
         public void FilteredCol_FollowsItsSource()
         {
@@ -131,6 +141,14 @@ namespace FireStarter.Tests.BO
             all.AddCollection(source);
             all.AddCollection(new Items(new[] { "kiwi" }));
             Assert.Equal(new[] { "cherry", "kiwi" }, Descriptions(all));
+
+            WeakReference[] views = ViewsNothingHolds(source);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.DoesNotContain(views, view => view.IsAlive);
+            source.Add(new Item("almond"));
+            Assert.Equal(new[] { "almond", "apricot" }, Descriptions(filtered));
         }
 
         [Fact]
@@ -156,6 +174,9 @@ namespace FireStarter.Tests.BO
             Item three = new Item("three");
             choices.Add(three);
             Assert.Same(three, early.Choice.CurrentClass);
+            early.Choice.LookupCollection = null;
+            three.ItemName.Value = "drei";
+            Assert.Equal("three", early.Choice.Value);
         }
 
         [Fact]
@@ -173,6 +194,15 @@ namespace FireStarter.Tests.BO
             owner.Label.Value = "blue label";
             owner.Choice.Value = "green";
             Assert.Equal("green label", owner.Label.Value);
+
+            // A delegate that converts what Convert.ChangeType cannot also sets the starting link.
+            Property<int> length = new Property<int>("Length");
+            Property<string> text = new Property<string>("Text");
+            text.Value = "abc";
+            length.Value = 3;
+            new RelatedProperty<int, string>(length, text, value => value.Length);
+            text.Value = "abcd";
+            Assert.Equal(4, length.Value);
         }
 
         [Fact]

@@ -26,16 +26,18 @@ namespace FireStarter.BO.Base
             // if FilterPredicate is changed after construction.
             if (filterPredicate == null) throw new ArgumentNullException("filterPredicate");
             _collection = viewableCol;
+            _description = viewableCol.Description;
             FilterPredicate = filterPredicate;
             foreach (T viewableClass in _collection)
             {
                 AddMonitoredItem(viewableClass);
             }
             // The handlers are attached after the initial scan, so no item is processed twice
-            // during construction. They are never detached, so the source keeps this view alive.
-            _collection.ChildAdded += Collection_OnChildAdded;
-            _collection.ChildRemoved += Collection_OnChildRemoved;
-            _collection.ChildUpdated += Collection_OnChildUpdated;
+            // during construction. The source holds them only weakly, so views made again and again
+            // over a long-lived source do not stay alive on it.
+            HookWeakly(_collection, this, (view, sender, e) => view.Collection_OnChildAdded(sender, e),
+                (view, sender, e) => view.Collection_OnChildRemoved(sender, e),
+                (view, sender, e) => view.Collection_OnChildUpdated(sender, e));
         }
 
         private void Collection_OnChildAdded(object sender, ChildrenEventArgs e)

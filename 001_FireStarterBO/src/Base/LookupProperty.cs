@@ -215,6 +215,12 @@ namespace FireStarter.BO.Base
         private void SetCurrentClassValue(TViewableClass viewableClass)
         {
             if (_currentClass == viewableClass) return;
+            // The item let go of is unhooked on every path, so it no longer changes this property.
+            if (_currentClass != null)
+            {
+                _currentClass.Updated -= CurrentClassUpdated;
+                _currentClass.Deleted -= CurrentClassDeleted;
+            }
             _currentClass = viewableClass;
             FireCurrentClassChanged();
         }
@@ -253,13 +259,8 @@ namespace FireStarter.BO.Base
         {
             if (_currentClass == newCurrentClass) return;
 
-            // Events move from the old item to the new one so only the current item can change
-            // this property.
-            if (_currentClass != null)
-            {
-                _currentClass.Updated -= CurrentClassUpdated;
-                _currentClass.Deleted -= CurrentClassDeleted;
-            }
+            // Events move from the old item (in SetCurrentClassValue) to the new one so only the
+            // current item can change this property.
             // The item is assigned before the value is taken from it, so CurrentClassChanged
             // listeners run while the stored value is still the old one.
             SetCurrentClassValue(newCurrentClass);

@@ -38,9 +38,16 @@ namespace FireStarter.BO.Base
         /// <param name="determineValueDelegate">The delegate to perform the conversion (i.e.
         /// to determine the local property value when the related property value changes.</param>
         public RelatedProperty(ObjectPart<TLocalType> localProperty, ObjectPart<TRelatedType> 
-            relatedToProperty, DetermineValueDelegate<TLocalType, TRelatedType> determineValueDelegate) : this(localProperty, relatedToProperty)
+            relatedToProperty, DetermineValueDelegate<TLocalType, TRelatedType> determineValueDelegate)
         {
+            // The delegate is set first, because the starting link state is worked out with it.
             _determineValueDelegate = determineValueDelegate;
+            SetupLocalProperty(localProperty);
+            SetupRelatedToProperty(relatedToProperty);
+
+            // Works out the starting link state, so a local value that already differs is not
+            // overwritten.
+            UpdateLinkStatus();
         }
 
         ///<summary>
@@ -53,14 +60,8 @@ namespace FireStarter.BO.Base
         /// <param name="relatedToProperty">The related object part</param>
         /// <typeparam name="TRelatedType">The related object part type</typeparam>
         public RelatedProperty(ObjectPart<TLocalType> localProperty, ObjectPart<TRelatedType> relatedToProperty)
+            : this(localProperty, relatedToProperty, null)
         {
-
-            SetupLocalProperty(localProperty);
-            SetupRelatedToProperty(relatedToProperty);
-
-            // Works out the starting link state, so a local value that already differs is not
-            // overwritten.
-            UpdateLinkStatus();
         }
 
         /// <summary>

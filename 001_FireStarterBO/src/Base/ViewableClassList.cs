@@ -26,6 +26,11 @@ namespace FireStarter.BO.Base
         /// same item twice throws from Dictionary.Add after it is already in the list.
         /// </summary>
         private Dictionary<T, string> _objectDescriptions = new Dictionary<T, string>();
+        /// <summary>
+        /// The handlers the items hold. They hold this list only weakly, so a view that nothing
+        /// else holds can be collected; an item then unhooks them on its next event.
+        /// </summary>
+        private readonly EventHandler _itemUpdated, _itemDeleted;
 
 #pragma warning disable 1591
         public ViewableClassList() : this(null) { }
@@ -35,9 +40,31 @@ namespace FireStarter.BO.Base
 
 #pragma warning restore 1591
         {
+            WeakReference<ViewableClassList<T>> list = new WeakReference<ViewableClassList<T>>(this);
+            EventHandler updated = null, deleted = null;
+            updated = delegate(object sender, EventArgs e)
+            {
+                ViewableClassList<T> target = list.Target;
+                if (target != null) target.Item_Updated(sender, e);
+                else UnhookItem((IViewableClass)sender, updated, deleted);
+            };
+            deleted = delegate(object sender, EventArgs e)
+            {
+                ViewableClassList<T> target = list.Target;
+                if (target != null) target.Item_Deleted(sender, e);
+                else UnhookItem((IViewableClass)sender, updated, deleted);
+            };
+            _itemUpdated = updated;
+            _itemDeleted = deleted;
             _mustSort = mustSort;
             loadCollection(convertibleCol);
         }
+        private static void UnhookItem(IViewableClass item, EventHandler updated, EventHandler deleted)
+        {
+            item.Updated -= updated;
+            item.Deleted -= deleted;
+        }
+
         /// <summary>
         /// Specifies whether to order the list or not
         /// </summary>
@@ -67,8 +94,8 @@ namespace FireStarter.BO.Base
             if (returnValue)
             {
                 _objectDescriptions.Remove(viewableClass);
-                viewableClass.Updated -= Item_Updated;
-                viewableClass.Deleted -= Item_Deleted;
+                viewableClass.Updated -= _itemUpdated;
+                viewableClass.Deleted -= _itemDeleted;
                 FireRemoved(viewableClass);
 
             }
@@ -112,8 +139,8 @@ namespace FireStarter.BO.Base
             // Records the Description now, so UpdateItemPosition can tell whether a later Updated
             // event changed it.
             _objectDescriptions.Add(viewableClass, viewableClass.Description);
-            viewableClass.Updated += Item_Updated;
-            viewableClass.Deleted += Item_Deleted;
+            viewableClass.Updated += _itemUpdated;
+            viewableClass.Deleted += _itemDeleted;
             return viewableClass;
         }
 
@@ -221,7 +248,7 @@ namespace FireStarter.BO.Base
         {
             // Iterates a snapshot, because Remove changes this list and would break enumeration of
             // it. Each item gets its own Removed event.
-            ViewableClassList<T> copy = this.ShallowCopy(obj => true);
+            T[] copy = this.ToArray();
             foreach (T viewableClassBO in copy)
             {
                 this.Remove(viewableClassBO);

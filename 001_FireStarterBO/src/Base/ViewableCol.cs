@@ -54,6 +54,37 @@ namespace FireStarter.BO.Base
             if (handler != null) handler(this, e);
         }
 
+        /// <summary>
+        /// Hooks a view to a source's events through a weak reference, so the source does not keep
+        /// alive a view that nothing else holds; once the view is collected, the source's next event
+        /// unhooks them. A null handler leaves that event to no one.
+        /// </summary>
+        protected static void HookWeakly<TView>(ViewableCol<T, TParent> source, TView view,
+            Action<TView, object, ChildrenEventArgs> childAdded, Action<TView, object, ChildrenEventArgs> childRemoved,
+            Action<TView, object, ChildrenEventArgs> childUpdated) where TView : class
+        {
+            WeakReference<TView> weakView = new WeakReference<TView>(view);
+            EventHandler<ChildrenEventArgs> added = null, removed = null, updated = null;
+            Action<Action<TView, object, ChildrenEventArgs>, object, ChildrenEventArgs> relay = delegate(
+                Action<TView, object, ChildrenEventArgs> handler, object sender, ChildrenEventArgs e)
+            {
+                TView target = weakView.Target;
+                if (target == null)
+                {
+                    source.ChildAdded -= added;
+                    source.ChildRemoved -= removed;
+                    source.ChildUpdated -= updated;
+                }
+                else if (handler != null) handler(target, sender, e);
+            };
+            added = delegate(object sender, ChildrenEventArgs e) { relay(childAdded, sender, e); };
+            removed = delegate(object sender, ChildrenEventArgs e) { relay(childRemoved, sender, e); };
+            updated = delegate(object sender, ChildrenEventArgs e) { relay(childUpdated, sender, e); };
+            source.ChildAdded += added;
+            source.ChildRemoved += removed;
+            source.ChildUpdated += updated;
+        }
+
         public IViewableClass Parent
         {
             get { return _parent; }

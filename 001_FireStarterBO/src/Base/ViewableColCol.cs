@@ -13,6 +13,10 @@ namespace FireStarter.BO.Base
     {
         private readonly string _description;
         private readonly List<T> _excludedItems = new List<T>();
+        /// <summary>
+        /// Holds the collections, which hold this view only weakly.
+        /// </summary>
+        private readonly List<ViewableCol<T, TParent>> _collections = new List<ViewableCol<T, TParent>>();
 
         public ViewableColCol(string description)
         {
@@ -22,8 +26,9 @@ namespace FireStarter.BO.Base
         public void AddCollection(ViewableCol<T, TParent> col)
         {
             foreach (T item in col) AddIncludedItem(item);
-            col.ChildAdded += delegate(object sender, ChildrenEventArgs e) { AddIncludedItem((T)e.ViewableClass); };
-            col.ChildRemoved += delegate(object sender, ChildrenEventArgs e) { Remove((T)e.ViewableClass); };
+            _collections.Add(col);
+            HookWeakly(col, this, (view, sender, e) => view.AddIncludedItem((T)e.ViewableClass),
+                (view, sender, e) => view.Remove((T)e.ViewableClass), null);
         }
 
         public void AddExcludedItem(T item)
