@@ -122,6 +122,16 @@ namespace FireStarter.Tests.BO
             Assert.Equal("select 1", databaseList.SqlString);
             Assert.Equal(500, databaseList.TimeOut);
             Assert.Equal("Order", databaseList.LookupClassName);
+
+            DefLookupList unfilteredList = new DefLookupList(new BusinessObjectLookupList("Order", null, "OrderID DESC"));
+            Assert.Equal("OrderID", unfilteredList.SortColumn);
+            Assert.False(unfilteredList.SortAscending);
+            DefUiGridColumn detachedColumn = new DefUiGridColumn(grid[0]);
+            detachedColumn.Initialise();
+            Assert.Equal("DataGridViewCheckBoxColumn", detachedColumn.GridControlType.TypeName);
+            DefUiFormField detachedField = new DefUiFormField(field);
+            detachedField.Initialise();
+            Assert.Equal("DateTimePicker", detachedField.ControlType.TypeName);
         }
 
         [Fact]
@@ -173,6 +183,8 @@ namespace FireStarter.Tests.BO
             relationship.RelationshipName = "Good_Name1";
             Assert.Empty(Messages(relationship));
             relationship.RelationshipName = "";
+            Assert.Equal(new[] { "RelationshipName is compulsory." }, Messages(relationship));
+            relationship.RelationshipName = null;
             Assert.Equal(new[] { "RelationshipName is compulsory." }, Messages(relationship));
         }
 

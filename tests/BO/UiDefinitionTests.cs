@@ -135,7 +135,7 @@ namespace FireStarter.Tests.BO
         [InlineData("Name", true)]
         [InlineData("Name desc", false)]
         [InlineData("Name descending", false)]
-        [InlineData("Name DESC", true)]
+        [InlineData("Name DESC", false)]
         public void GridSortText_GivesColumnAndDirection(string sortText, bool ascending)
         {
             UIGrid grid = new UIGrid();

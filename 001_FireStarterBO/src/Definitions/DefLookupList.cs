@@ -102,16 +102,16 @@ namespace FireStarter.BO.Definitions
                     _lookupClass.Value = boLookupList.ClassName;
                     var criteria = boLookupList.Criteria != null ? boLookupList.Criteria.ToString() : null;
                     Criteria = criteria;
-                    // Sort settings are read only when criteria are present, so an unfiltered
-                    // business-object list keeps the default sort.
-                    if (!string.IsNullOrEmpty(criteria))
+                    // Sort settings are read only when order criteria are present, so a list
+                    // without them keeps the default sort.
+                    if (boLookupList.OrderCriteria != null)
                     {
                         var orderCriteria = boLookupList.OrderCriteria != null ? boLookupList.OrderCriteria.ToString() : "";
                         // Order criteria are split on spaces into a column and an optional
                         // direction. For example, "Name desc" gives column "Name" and descending,
                         // and "Name" alone gives ascending.
                         var orderCriteriaSplit = orderCriteria.Split(' ');
-                        if (orderCriteriaSplit.Length > 1 && orderCriteriaSplit[1].StartsWith("des"))
+                        if (orderCriteriaSplit.Length > 1 && orderCriteriaSplit[1].StartsWith("des", StringComparison.OrdinalIgnoreCase))
                         {
                             _sortAscending.Value = false;
                         }

@@ -142,6 +142,8 @@ namespace FireStarter.BO.Definitions
         private ErrorMessage HasNoSpecialCharactersValidator(FireStarter.BO.Base.Property<string> property)
         {
             string relationshipName = property.Value;
+            // A name not yet set is left to the compulsory rule.
+            if (relationshipName == null) return null;
             // Underscores are allowed, so they are removed before the letters-or-numbers check;
             // "Order_Lines" is checked as "OrderLines".
             relationshipName = relationshipName.Replace("_", "");

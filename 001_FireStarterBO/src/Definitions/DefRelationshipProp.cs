@@ -113,6 +113,10 @@ namespace FireStarter.BO.Definitions
             }
             else
             {
+                if (_relatedClass != null)
+                {
+                    _relatedClass.CurrentClassChanged -= RelatedClass_Updated;
+                }
                 _relatedClass = null;
             }
         }

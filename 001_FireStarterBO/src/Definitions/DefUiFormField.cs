@@ -142,7 +142,9 @@ namespace FireStarter.BO.Definitions
                 this.AddWaitingForInitialised(this, delegate(DefUiFormField thisFormField)
                     {
                         DefProjectSettings myDefProjectSettings = GetDefProjectSettings();
-                        thisFormField.ControlType = myDefProjectSettings.AllControlTypes.GetObjectType(uiFormField.ControlAssemblyName, uiFormField.ControlTypeName);
+                        // A field in no project takes its control type from the global list.
+                        thisFormField.ControlType = (myDefProjectSettings != null ? myDefProjectSettings.AllControlTypes : Global.ControlTypes)
+                            .GetObjectType(uiFormField.ControlAssemblyName, uiFormField.ControlTypeName);
                     });
 
                 // A Habanero.UI.Base mapper named after its control, such as "TextBoxMapper" for
@@ -152,6 +154,8 @@ namespace FireStarter.BO.Definitions
                     this.AddWaitingForInitialised(this, delegate(DefUiFormField thisFormField)
                         {
                             DefProjectSettings myDefProjectSettings = GetDefProjectSettings();
+                            // The mapper types are the project's own, so a field in no project keeps none.
+                            if (myDefProjectSettings == null) return;
                             thisFormField.ControlMapperType = myDefProjectSettings.AllControlMapperTypes.GetObjectType(uiFormField.MapperAssembly, uiFormField.MapperTypeName);    
                         });
                 }

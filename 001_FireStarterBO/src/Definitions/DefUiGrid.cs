@@ -59,9 +59,9 @@ namespace FireStarter.BO.Definitions
                     // The sort text is "Column [direction]"; for example "Name desc" gives column
                     // "Name" and descending, while "Name" alone stays ascending.
                     string[] sortColumnInfo = sortColumnContent.Split(new char[] { ' ' });
-                    // Only a second word starting with lower-case "des" means descending; "DESC"
-                    // or any other word is ascending.
-                    if (sortColumnInfo.Length > 1 && sortColumnInfo[1].StartsWith("des"))
+                    // A second word starting with "des" in any case means descending; any other
+                    // word is ascending.
+                    if (sortColumnInfo.Length > 1 && sortColumnInfo[1].StartsWith("des", StringComparison.OrdinalIgnoreCase))
                     {
                         _sortAscending.Value = false;
                     }else

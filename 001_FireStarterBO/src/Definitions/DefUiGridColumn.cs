@@ -236,8 +236,10 @@ namespace FireStarter.BO.Definitions
             // stays.
             AddWaitingForInitialised<DefUiGridColumn>(this, delegate(DefUiGridColumn thisGridColumn)
                                    {
+                                       // A column in no project takes its type from the global list.
+                                       DefProjectSettings projectSettings = GetDefProjectSettings();
                                        IDefObjectTypes<DefGridControlType> gridControlTypes
-                                           = GetDefProjectSettings().AllGridControlTypes;
+                                           = projectSettings != null ? projectSettings.AllGridControlTypes : Global.GridControlTypes;
                                        if (uiGridColumn.GridControlType != null)
                                        {
                                            thisGridColumn.GridControlType
