@@ -221,6 +221,13 @@ namespace FireStarter.Tests.BO
             Assert.Contains("public class CustomerGridControl : UserControlWin, IFormControl", grid);
             Assert.Contains("Broker.GetBusinessObjectCollection<Customer>(\"\")", grid);
             Assert.Contains("CreateReadOnlyGridControl()", grid);
+
+            // A class with no assembly name lives in the namespace "Classes", which its users import.
+            customer.AssemblyName = null;
+            string vipInClasses = File.ReadAllText(new CodeDomBoClass(provider, vip).GenerateCode(Path.Combine(folder, "VipCustomer.Def"), options, false, true));
+            Assert.Contains("using Classes;", vipInClasses);
+            string gridInClasses = File.ReadAllText(new CodeDomUiGrid(provider, "Shop.UI", "CustomerGridControl", customer).GenerateCode(Path.Combine(folder, "CustomerGridControl"), options, false, true));
+            Assert.Contains("using Classes;", gridInClasses);
             Directory.Delete(folder, true);
         }
 

@@ -99,7 +99,8 @@ namespace FireStarter.BO.Generation
                     if (hasSuperClass)
                     {
                         superClassName = superClass.ClassName;
-                        superClassAssemblyName = superClass.AssemblyName;
+                        // The same fallback namespace as for the class itself.
+                        superClassAssemblyName = superClass.AssemblyName ?? "Classes";
                     }
                 }
 

@@ -502,7 +502,8 @@ namespace FireStarter.BO.Generation
 
         private void GenerateRelationships(TableInfo table)
         {
-            string tableName = table.TableName;
+            // Trimmed, as the class stores it.
+            string tableName = table.TableName.Trim();
 
             DefClass owningClass = GetTableClass(_project.Classes, tableName);
             // Tables without a generated class are skipped. Relationships to tables without a
@@ -510,7 +511,7 @@ namespace FireStarter.BO.Generation
             if (owningClass == null) return;
             foreach (RelationshipInfo relationship in table.Relationships)
             {
-                string referencedTableName = relationship.ReferencedTable.TableName;
+                string referencedTableName = relationship.ReferencedTable.TableName.Trim();
                 DefClass referencedClass = GetTableClass(_project.Classes, referencedTableName);
 
                 GenerateRelationship(owningClass, referencedClass, relationship);

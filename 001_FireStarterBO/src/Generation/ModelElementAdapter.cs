@@ -111,8 +111,8 @@ namespace FireStarter.BO.Generation
                 // Add throws if the same DefClass appears twice in the project.
                 defClassToModelClassDictionary.Add(defClass, modelClass);
             }
-            // Relationships are wired here, after all classes are built, so GetModelClass can find
-            // forward references.
+            // Relationships are wired here, after all classes are built, so forward references
+            // find their model class.
             foreach (KeyValuePair<DefClass, ModelClass> pair in defClassToModelClassDictionary)
             {
                 ModelClass modelClass = pair.Value;
@@ -126,9 +126,9 @@ namespace FireStarter.BO.Generation
                     {
                         modelRelationship.RelatedClass = relatedDefClass.ClassName;
                         modelRelationship.RelatedAssembly = relatedDefClass.AssemblyName;
-                        // If the related class is not among the project classes this returns null
-                        // and the next line throws.
-                        IModelClass relatedModelClass = GetModelClass(modelClasses, relatedDefClass.ClassName);
+                        // The related class's own model class, even where another class has the same
+                        // name; if it is not among the project classes this throws.
+                        IModelClass relatedModelClass = defClassToModelClassDictionary[relatedDefClass];
                         // Only the first relationship property pair is mapped; further pairs in
                         // composite relationships are ignored, and an empty list throws.
                         IModelProperty relatedModelProperty = GetModelProperty(relatedModelClass.Properties, defRelationship.RelationshipProperties[0].RelatedPropertyName);
