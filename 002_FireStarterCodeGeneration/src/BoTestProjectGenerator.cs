@@ -213,6 +213,7 @@ namespace FireStarter.CodeGeneration
             // Must come before the Create calls below, because they add files through
             // ProjectFileManagerBoTest.
             _projectFileManager = new ProjectFileManager(projectFile, OutputType.Library, CodeTemplate);
+            _projectFileManager.AddCodeFile(Path.Combine(ProjectPath, "Properties\\AssemblyInfo.cs"));
 
             CreateTestBaseClass(bOTestProjectTemplateLoader);
             CreateTestUtilsClass(bOTestProjectTemplateLoader);
