@@ -228,6 +228,10 @@ namespace FireStarter.Tests.BO
             Assert.Contains("using Classes;", vipInClasses);
             string gridInClasses = File.ReadAllText(new CodeDomUiGrid(provider, "Shop.UI", "CustomerGridControl", customer).GenerateCode(Path.Combine(folder, "CustomerGridControl"), options, false, true));
             Assert.Contains("using Classes;", gridInClasses);
+            customer.AssemblyName = "Shop.BO";
+            project.Classes.Single(c => c.ClassName == "Order").AssemblyName = null;
+            string ordersInClasses = File.ReadAllText(new CodeDomBoClass(provider, customer).GenerateCode(Path.Combine(folder, "Customer.Def"), options, false, true));
+            Assert.Contains("using Classes;", ordersInClasses);
             Directory.Delete(folder, true);
         }
 

@@ -155,8 +155,9 @@ namespace FireStarter.BO.Generation
             if (relatedClass != null)
             {
                 relatedClassName = relatedClass.ClassName;
-                var assemblyName = relatedClass.Assembly.AssemblyName ?? "";
-                // Imports the related class's assembly so its short class name compiles.
+                var assemblyName = relatedClass.Assembly.AssemblyName ?? "Classes";
+                // Imports the related class's assembly (or its fallback namespace) so its short
+                // class name compiles.
                 EnsureAssemblyImported(classNamespace, assemblyName);
             }
             else
