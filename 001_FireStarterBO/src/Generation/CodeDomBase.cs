@@ -86,6 +86,15 @@ namespace FireStarter.BO.Generation
             return comment;
         }
 
+        /// <summary>
+        /// The namespace of a class in the given assembly: a null assembly name falls back to
+        /// "Classes"; an empty one does not and yields an empty namespace.
+        /// </summary>
+        protected static string GetNamespaceName(string assemblyName)
+        {
+            return assemblyName ?? "Classes";
+        }
+
         ///<summary>
         /// Ensures that the classNamespace passed in has the specified assembly imported
         ///</summary>

@@ -155,9 +155,8 @@ namespace FireStarter.BO.Generation
             if (relatedClass != null)
             {
                 relatedClassName = relatedClass.ClassName;
-                var assemblyName = relatedClass.Assembly.AssemblyName ?? "Classes";
-                // Imports the related class's assembly (or its fallback namespace) so its short
-                // class name compiles.
+                var assemblyName = GetNamespaceName(relatedClass.Assembly.AssemblyName);
+                // Imports the related class's namespace so its short class name compiles.
                 EnsureAssemblyImported(classNamespace, assemblyName);
             }
             else

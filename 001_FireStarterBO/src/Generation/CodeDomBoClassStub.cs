@@ -60,9 +60,7 @@ namespace FireStarter.BO.Generation
         protected CodeCompileUnit GetClassStubPartialCompileUnit(string comment, bool includeSuperclass, out CodeNamespace classNamespace, out CodeTypeDeclaration classType)
         {
             CodeCompileUnit compileUnit = new CodeCompileUnit();
-            // A null assembly name falls back to the namespace "Classes"; an empty one does not
-            // and yields an empty namespace.
-            string namespaceName = _defClass.AssemblyName ?? "Classes";
+            string namespaceName = GetNamespaceName(_defClass.AssemblyName);
             classNamespace = new CodeNamespace(namespaceName);
             classNamespace.Imports.Add(new CodeNamespaceImport("System"));
             classNamespace.Imports.Add(new CodeNamespaceImport("Habanero.BO"));
@@ -99,8 +97,7 @@ namespace FireStarter.BO.Generation
                     if (hasSuperClass)
                     {
                         superClassName = superClass.ClassName;
-                        // The same fallback namespace as for the class itself.
-                        superClassAssemblyName = superClass.AssemblyName ?? "Classes";
+                        superClassAssemblyName = GetNamespaceName(superClass.AssemblyName);
                     }
                 }
 

@@ -49,9 +49,8 @@ namespace FireStarter.BO.Generation
 
             classNamespace.Imports.Add(new CodeNamespaceImport("Habanero.BO"));
             // Imports the namespace of the business object's assembly so the generated code can
-            // name the defined class without qualifying it; with no assembly name that is the
-            // class's fallback namespace "Classes".
-            classNamespace.Imports.Add(new CodeNamespaceImport(_defClass.AssemblyName ?? "Classes"));
+            // name the defined class without qualifying it.
+            classNamespace.Imports.Add(new CodeNamespaceImport(GetNamespaceName(_defClass.AssemblyName)));
             compileUnit.Namespaces.Add(classNamespace);
 
             comment = BuildFileComment(comment);
