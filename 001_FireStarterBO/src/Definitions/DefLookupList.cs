@@ -106,7 +106,7 @@ namespace FireStarter.BO.Definitions
                     // without them keeps the default sort.
                     if (boLookupList.OrderCriteria != null)
                     {
-                        var orderCriteria = boLookupList.OrderCriteria != null ? boLookupList.OrderCriteria.ToString() : "";
+                        var orderCriteria = boLookupList.OrderCriteria.ToString();
                         // Order criteria are split on spaces into a column and an optional
                         // direction. For example, "Name desc" gives column "Name" and descending,
                         // and "Name" alone gives ascending.

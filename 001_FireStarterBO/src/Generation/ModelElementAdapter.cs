@@ -158,18 +158,5 @@ namespace FireStarter.BO.Generation
             }
             return null;
         }
-
-        /// <summary>
-        /// First class with a matching name wins, so duplicate class names across assemblies
-        /// resolve to the earliest one.
-        /// </summary>
-        private static IModelClass GetModelClass(List<IModelClass> modelClasses, string className)
-        {
-            foreach (IModelClass modelClass in modelClasses)
-            {
-                if (modelClass.ClassName == className) return modelClass;
-            }
-            return null;
-        }
     }
 }
