@@ -57,7 +57,7 @@ namespace FireStarter.BO.Base
         /// <summary>
         /// Hooks a view to a source's events through a weak reference, so the source does not keep
         /// alive a view that nothing else holds; once the view is collected, the source's next event
-        /// unhooks them. A null handler leaves that event to no one.
+        /// unhooks them. An event with a null handler is not hooked.
         /// </summary>
         protected static void HookWeakly<TView>(ViewableCol<T, TParent> source, TView view,
             Action<TView, object, ChildrenEventArgs> childAdded, Action<TView, object, ChildrenEventArgs> childRemoved,
@@ -75,14 +75,14 @@ namespace FireStarter.BO.Base
                     source.ChildRemoved -= removed;
                     source.ChildUpdated -= updated;
                 }
-                else if (handler != null) handler(target, sender, e);
+                else handler(target, sender, e);
             };
             added = delegate(object sender, ChildrenEventArgs e) { relay(childAdded, sender, e); };
             removed = delegate(object sender, ChildrenEventArgs e) { relay(childRemoved, sender, e); };
             updated = delegate(object sender, ChildrenEventArgs e) { relay(childUpdated, sender, e); };
-            source.ChildAdded += added;
-            source.ChildRemoved += removed;
-            source.ChildUpdated += updated;
+            if (childAdded != null) source.ChildAdded += added;
+            if (childRemoved != null) source.ChildRemoved += removed;
+            if (childUpdated != null) source.ChildUpdated += updated;
         }
 
         public IViewableClass Parent
