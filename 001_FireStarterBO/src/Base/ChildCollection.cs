@@ -88,7 +88,7 @@ namespace FireStarter.BO.Base
 
                 // The parent is cleared only if it still points at this owner, so a collection
                 // already moved to another parent is left alone.
-                if (_propertyValue.Parent == (IViewableClass)_parent.Target)
+                if (_propertyValue.Parent == _parent.Target)
                 {
                     _propertyValue.Parent = null;
                 }
@@ -122,8 +122,7 @@ namespace FireStarter.BO.Base
         /// </summary>
         protected override void AfterSetValue()
         {
-            bool boxIsNull = _propertyValue == null;
-            if (!boxIsNull)
+            if (_propertyValue != null)
             {
                 _propertyValue.ChildAdded += ChildCollection_Updated;
                 _propertyValue.ChildRemoved += ChildCollection_Updated;

@@ -66,7 +66,7 @@ namespace FireStarter.BO.Base
         }
 
         /// <summary>
-        /// Holds no target in the code shown and is never read here.
+        /// Never given a target and never read.
         /// </summary>
         WeakReference _parent = new WeakReference(null);
 

@@ -154,8 +154,7 @@ namespace FireStarter.BO.Base
 
         private void UpdateLocalValue()
         {
-            TLocalType business2KeyValue = DetermineRelatedPropertyValue();
-            _localProperty.Value = business2KeyValue;
+            _localProperty.Value = DetermineRelatedPropertyValue();
         }
 
         private TLocalType DetermineRelatedPropertyValue()

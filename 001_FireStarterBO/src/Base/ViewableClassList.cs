@@ -168,11 +168,11 @@ namespace FireStarter.BO.Base
             // Set after construction, while the list is still empty, so the first Add sorts it if
             // needed.
             returnList.Sorted = _mustSort;
-            foreach (T list in this)
+            foreach (T viewableClass in this)
             {
-                if (match.Invoke(list))
+                if (match.Invoke(viewableClass))
                 {
-                    returnList.Add(list);
+                    returnList.Add(viewableClass);
                 }
             }
             return returnList;
@@ -181,7 +181,7 @@ namespace FireStarter.BO.Base
         {
             if (_mustSort && !_isSorted)
             {
-                base.Sort(IViewableComparison);
+                base.Sort(CompareDescriptions);
                 _isSorted = true;
             }
         }
@@ -189,7 +189,7 @@ namespace FireStarter.BO.Base
         /// Orders by Description using string.CompareTo, which is culture-sensitive. A null item or
         /// null Description sorts before any non-null one, and two nulls compare equal.
         /// </summary>
-        private static int IViewableComparison<T0>(T0 x, T0 y) where T0 : FireStarter.BO.Generic.IViewableClass
+        private static int CompareDescriptions<T0>(T0 x, T0 y) where T0 : FireStarter.BO.Generic.IViewableClass
         {
             string xString = null;
             string yString = null;
@@ -224,7 +224,7 @@ namespace FireStarter.BO.Base
         }
         private class ViewableClassComparer : ComparerMethod<T>
         {
-            public ViewableClassComparer() : base(IViewableComparison) { }
+            public ViewableClassComparer() : base(CompareDescriptions) { }
         }
         private void SearchAndInsert(T viewableClass)
         {
@@ -301,14 +301,14 @@ namespace FireStarter.BO.Base
             int index = base.IndexOf(viewableClass);
             if (index > 0)
             {
-                if (IViewableComparison(base[index - 1], viewableClass) > 0)
+                if (CompareDescriptions(base[index - 1], viewableClass) > 0)
                 {
                     inPosition = false;
                 }
             }
             if (index < Count - 1)
             {
-                if (IViewableComparison(base[index + 1], viewableClass) < 0)
+                if (CompareDescriptions(base[index + 1], viewableClass) < 0)
                 {
                     inPosition = false;
                 }
