@@ -36,14 +36,14 @@ namespace FireStarter.BO.Definitions
             // The lookup class list is filled lazily by InitialiseLookupClass, because the
             // project's classes are reachable only once this object has a parent.
             _lookupClass = new LookupProperty<string, DefClass>("LookupClass", "ClassName", InitialiseLookupClass);
-            this.AddProperty((Property<string>)_lookupClass);
+            this.AddProperty(_lookupClass);
             // Whenever the chosen lookup class changes, the sort column choices are rebuilt from
             // that class's properties.
             _lookupClass.CurrentClassChanged += (e) => { InitialiseSortColumn(); };
             _defKeyValuePairs = this.AddChildCollection<DefKeyValuePairs<DefLookupList>>(Naming.Items);
 
             _sortColumn = new LookupProperty<string, DefProperty>("SortColumn", "PropertyName");
-            this.AddProperty((Property<string>)_sortColumn);
+            this.AddProperty(_sortColumn);
             _sortAscending = this.AddProperty("SortAscending", true);
 
             // Starts with an empty item collection so DefKeyValuePairs is never null, even for
@@ -100,8 +100,7 @@ namespace FireStarter.BO.Definitions
                 {
                     LookupListType = LookupType.BusinessObject;
                     _lookupClass.Value = boLookupList.ClassName;
-                    var criteria = boLookupList.Criteria != null ? boLookupList.Criteria.ToString() : null;
-                    Criteria = criteria;
+                    Criteria = boLookupList.Criteria != null ? boLookupList.Criteria.ToString() : null;
                     // Sort settings are read only when order criteria are present, so a list
                     // without them keeps the default sort.
                     if (boLookupList.OrderCriteria != null)
@@ -147,8 +146,7 @@ namespace FireStarter.BO.Definitions
                 if (defClass == null) return;
                 var defProject = (DefProject)defClass.Parent;
                 if (defProject == null) return;
-                var classes = defProject.Classes;
-                _lookupClass.LookupCollection = classes.ChildrenList();
+                _lookupClass.LookupCollection = defProject.Classes.ChildrenList();
             }
         }
 

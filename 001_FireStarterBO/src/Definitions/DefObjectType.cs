@@ -109,8 +109,7 @@ namespace FireStarter.BO.Definitions
             if (_assembly.IsDefault || _typeName.IsDefault) return null;
             try
             {
-                System.Type type = TypeLoader.LoadType(_assembly.Value, _typeName.Value);
-                return type;
+                return TypeLoader.LoadType(_assembly.Value, _typeName.Value);
             } catch
             {
                 return null;

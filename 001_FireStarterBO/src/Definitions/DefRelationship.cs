@@ -301,11 +301,11 @@ namespace FireStarter.BO.Definitions
         private void ReverseRelationship_OnCurrentClassChanged(string name)
         {
             DefRelationship reverseRelationship = this.ReverseRelationship;
-            if (this.ReverseRelationship != null)
+            if (reverseRelationship != null)
             {
                 // Only links back when the chosen reverse relationship points at this
                 // relationship's owning class.
-                if (this.ReverseRelationship.RelatedClass == this.Parent)
+                if (reverseRelationship.RelatedClass == this.Parent)
                 {
                     reverseRelationship.ReverseRelationship = this;
                 }

@@ -20,9 +20,9 @@ namespace FireStarter.BO.Definitions
             // The choice lists are filled lazily, since they depend on parents that are set only
             // after construction.
             _ownerProperty = new LookupProperty<string, DefProperty>("OwnerProperty", "PropertyName", InitialiseOwnerProperty);
-            this.AddProperty((Property<string>)_ownerProperty);
+            this.AddProperty(_ownerProperty);
             _relatedProperty = new LookupProperty<string, DefProperty>("RelatedProperty", "PropertyName", InitialiseRelatedProperty);
-            this.AddProperty((Property<string>)_relatedProperty);
+            this.AddProperty(_relatedProperty);
 
             this.AddRuleCompulsory(_ownerProperty, "");
             this.AddRuleCompulsory(_relatedProperty, "");

@@ -121,20 +121,18 @@ namespace FireStarter.BO.Definitions
             if (uiFormField != null)
             {
                 _property.Value = uiFormField.PropertyName;
-                string formFormLabelValue = uiFormField.Label;
+                string labelValue = uiFormField.Label;
                 // The fallback label may carry a trailing " *" marker, possibly repeated; all of
                 // them are removed, so "Name: * *" becomes "Name:".
-                if (string.IsNullOrEmpty(formFormLabelValue))
+                if (string.IsNullOrEmpty(labelValue))
                 {
-                    formFormLabelValue = uiFormField.GetLabel();
-                    bool endsWith = formFormLabelValue.EndsWith(" *");
-                    while (endsWith)
+                    labelValue = uiFormField.GetLabel();
+                    while (labelValue.EndsWith(" *"))
                     {
-                        formFormLabelValue = formFormLabelValue.Substring(0, formFormLabelValue.Length - " *".Length);
-                        endsWith = formFormLabelValue.EndsWith(" *");
+                        labelValue = labelValue.Substring(0, labelValue.Length - " *".Length);
                     }
                 }
-                Label = formFormLabelValue;
+                Label = labelValue;
                 Editable = uiFormField.Editable;
                 ToolTipText = uiFormField.ToolTipText;
                 // Control and mapper types are resolved only once the field is initialised,
@@ -247,12 +245,10 @@ namespace FireStarter.BO.Definitions
                 DefClass myDefClass = myDefUi.Parent as DefClass;
                 if (myDefClass == null) return;
 
-                DefClass loadedDefClass = myDefClass;
-
                 // The property list is read only after the owning class is initialised, so it
                 // includes the class's custom properties.
                 this.AddWaitingForInitialised(
-                    loadedDefClass,
+                    myDefClass,
                     delegate(DefClass newDefClass)
                         {
                             IViewableCol propertiesListWithoutAppendedRelProps = newDefClass.FullPropertiesListWithCustom;

@@ -1,6 +1,5 @@
 using FireStarter.BO.Definitions;
 using FireStarter.BO.Base;
-using FireStarter.BO.Generic;
 
 namespace FireStarter.BO.Form_Generation
 {
@@ -38,7 +37,7 @@ namespace FireStarter.BO.Form_Generation
             AddProperty(_formType);
             _uiDef = new LookupProperty<string, DefUi>("UiDef", "UiName", InitialiseUiDef);
             AddProperty(_uiDef);
-            _childRelationship = new LookupProperty<string, DefRelationship>("ChildRelationship", "RelationshipName", new InitialisationDelegate(InitialiseChildRelationship));
+            _childRelationship = new LookupProperty<string, DefRelationship>("ChildRelationship", "RelationshipName", InitialiseChildRelationship);
             AddProperty(_childRelationship);
             _childUiDef = new LookupProperty<string, DefUi>(Naming.ChildUiDef, "UiName", InitialiseChildUiDef);
             AddProperty(_childUiDef);
@@ -66,8 +65,7 @@ namespace FireStarter.BO.Form_Generation
                 if (defGenerateUis == null) return;
                 DefProject defProject = (DefProject)defGenerateUis.Parent;
                 if (defProject == null) return;
-                IViewableCol iViewableCol = defProject.Classes;
-                _classForGeneration.LookupCollection = iViewableCol.ChildrenList();
+                _classForGeneration.LookupCollection = defProject.Classes.ChildrenList();
             }
         }
 
@@ -85,8 +83,7 @@ namespace FireStarter.BO.Form_Generation
             {
                 DefGenerateUis defGenerateUis = (DefGenerateUis)this.Parent;
                 if (defGenerateUis == null) return;
-                IViewableCol iViewableCol = defGenerateUis.FormTypes;
-                _formType.LookupCollection = iViewableCol.ChildrenList();
+                _formType.LookupCollection = defGenerateUis.FormTypes.ChildrenList();
             }
 
         }
@@ -107,7 +104,7 @@ namespace FireStarter.BO.Form_Generation
             {
                 // The layout list depends on the chosen class, so it is rebuilt whenever that
                 // class changes.
-                MyClassForGeneration.CurrentClassChanged += (ss) => UpdateUiDefLookupCollection();
+                MyClassForGeneration.CurrentClassChanged += (propertyName) => UpdateUiDefLookupCollection();
                 UpdateUiDefLookupCollection();
             }
         }
@@ -148,7 +145,7 @@ namespace FireStarter.BO.Form_Generation
             if (_childRelationship.LookupCollection == null)
             {
                 // Relationship choices follow the chosen class in the same way as the layout list.
-                MyClassForGeneration.CurrentClassChanged += (ss) => UpdateChildRelationshipLookupCollection();
+                MyClassForGeneration.CurrentClassChanged += (propertyName) => UpdateChildRelationshipLookupCollection();
                 UpdateChildRelationshipLookupCollection();
             }
         }
@@ -158,8 +155,7 @@ namespace FireStarter.BO.Form_Generation
             DefClass defClass = MyClassForGeneration.CurrentClass;
             if (defClass != null)
             {
-                IViewableCol iViewableCol = defClass.Relationships;
-                _childRelationship.LookupCollection = iViewableCol.ChildrenList();
+                _childRelationship.LookupCollection = defClass.Relationships.ChildrenList();
             }
             else
             {
@@ -167,7 +163,7 @@ namespace FireStarter.BO.Form_Generation
             }
         }
 
-        internal LookupProperty<string, DefUi> MyChldUiDef
+        internal LookupProperty<string, DefUi> MyChildUiDef
         {
             get { return _childUiDef; }
         }
@@ -178,7 +174,7 @@ namespace FireStarter.BO.Form_Generation
             {
                 // The child layout list follows the chosen relationship, which in turn follows the
                 // class, so a class change can cascade through both lookups.
-                MyChildRelationship.CurrentClassChanged += (ss) => UpdateChildUiDefLookupCollection();
+                MyChildRelationship.CurrentClassChanged += (propertyName) => UpdateChildUiDefLookupCollection();
                 UpdateChildUiDefLookupCollection();
             }
         }
