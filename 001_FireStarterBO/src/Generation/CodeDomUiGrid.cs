@@ -30,8 +30,8 @@ namespace FireStarter.BO.Generation
             var constructor = GetConstructorCodeDom(gridField);
             classType.Members.Add(constructor);
 
-            var setFormTypeMethod = GetSetFormMethodCodeDom(gridField);
-            classType.Members.Add(setFormTypeMethod);
+            var setFormMethod = GetSetFormMethodCodeDom(gridField);
+            classType.Members.Add(setFormMethod);
 
             return compileUnit;
         }
@@ -42,24 +42,24 @@ namespace FireStarter.BO.Generation
         /// </summary>
         private CodeMemberMethod GetSetFormMethodCodeDom(CodeMemberField gridField)
         {
-            var setFormTypeMethod = new CodeMemberMethod();
-            setFormTypeMethod.Name = "SetForm";
-            setFormTypeMethod.Parameters.Add(new CodeParameterDeclarationExpression("IFormHabanero", "form"));
-            setFormTypeMethod.Attributes = MemberAttributes.Public;
+            var setFormMethod = new CodeMemberMethod();
+            setFormMethod.Name = "SetForm";
+            setFormMethod.Parameters.Add(new CodeParameterDeclarationExpression("IFormHabanero", "form"));
+            setFormMethod.Attributes = MemberAttributes.Public;
 
-            var classacs = new CodeTypeReference(_defClass.ClassName);
-            CodeVariableDeclarationStatement collectionDeclaration = new CodeVariableDeclarationStatement(new CodeTypeReference("BusinessObjectCollection", new[] { classacs }), "boCollection");
-            CodeMethodReferenceExpression collectionMethodReferenceExpression = new CodeMethodReferenceExpression(new CodeTypeReferenceExpression("Broker"), "GetBusinessObjectCollection", new[] { classacs });
+            var classTypeReference = new CodeTypeReference(_defClass.ClassName);
+            CodeVariableDeclarationStatement collectionDeclaration = new CodeVariableDeclarationStatement(new CodeTypeReference("BusinessObjectCollection", new[] { classTypeReference }), "boCollection");
+            CodeMethodReferenceExpression collectionMethodReferenceExpression = new CodeMethodReferenceExpression(new CodeTypeReferenceExpression("Broker"), "GetBusinessObjectCollection", new[] { classTypeReference });
             // An empty criteria string is passed to the broker call, which produces an unfiltered
             // load.
             collectionDeclaration.InitExpression = new CodeMethodInvokeExpression(collectionMethodReferenceExpression, new CodePrimitiveExpression(""));
-            setFormTypeMethod.Statements.Add(collectionDeclaration);
+            setFormMethod.Statements.Add(collectionDeclaration);
 
             //_grid.SetBusinessObjectCollection(boCollection);
             var gridReferenceExpression = GetFieldReference(gridField);
             var gridSetBoCollInvoke = new CodeMethodInvokeExpression(gridReferenceExpression, "SetBusinessObjectCollection", new CodeVariableReferenceExpression("boCollection"));
-            setFormTypeMethod.Statements.Add(gridSetBoCollInvoke);
-            return setFormTypeMethod;
+            setFormMethod.Statements.Add(gridSetBoCollInvoke);
+            return setFormMethod;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace FireStarter.BO.Generation
             var constructor = new CodeConstructor();
             constructor.Attributes = MemberAttributes.Public;
 
-            var controlFactoryExpression = GetControlFactroyExpression();
+            var controlFactoryExpression = GetControlFactoryExpression();
 	        var createGrid = new CodeMethodInvokeExpression(controlFactoryExpression, "CreateReadOnlyGridControl");
             // The grid field must be assigned before the AddControl statement below, which reads
             // it.
@@ -91,7 +91,7 @@ namespace FireStarter.BO.Generation
 		/// Emits a reference to the member GlobalUIRegistry.ControlFactory. The calls built on it
 		/// read it as a member access.
 		/// </summary>
-		private CodeMethodReferenceExpression GetControlFactroyExpression()
+		private CodeMethodReferenceExpression GetControlFactoryExpression()
 		{
 			var globalRegistryTypeRef = new CodeTypeReference("GlobalUIRegistry");
 			return new CodeMethodReferenceExpression(new CodeTypeReferenceExpression(globalRegistryTypeRef), "ControlFactory");

@@ -72,7 +72,7 @@ namespace FireStarter.BO.Generation
                 }
 
                 DatabaseInfo db = Loader.GetSchemaInfo(conn, null, schemaFilter);
-                DefAssembly defAssembly = _project.ProjectAssemblies.GetAssembly(DefaultAssembly.AssemblyName);
+                _project.ProjectAssemblies.GetAssembly(DefaultAssembly.AssemblyName);
                 foreach (TableInfo table in db.Tables)
                 {
                     GenerateClass(table);
@@ -295,9 +295,9 @@ namespace FireStarter.BO.Generation
             {
                 // TableName is read before ClassName is set and written back afterwards, so it
                 // keeps its value across the rename.
-                string newTabName = defClass.TableName;
+                string tableName = defClass.TableName;
                 defClass.ClassName = newerClassName;
-                defClass.TableName = newTabName;
+                defClass.TableName = tableName;
             }
         }
         /// <summary>
@@ -532,10 +532,9 @@ namespace FireStarter.BO.Generation
                 string relatedColumn = columnMapping.RelatedColumn;
                 if (column.Contains(relatedColumn))
                 {
-                    string remainder = "";
                     // Every occurrence of the referenced name is removed, not only a prefix or
                     // suffix.
-                    remainder = column.Replace(relatedColumn, "");
+                    string remainder = column.Replace(relatedColumn, "");
                     if (remainder.Length > 0)
                     {
                         return remainder + referencedClass.ClassName;
@@ -613,8 +612,7 @@ namespace FireStarter.BO.Generation
                     foreach (DefRelationshipProp defRelationshipProp in
                         foundRelationProps.ChildrenList().FindAll(e => true))
                     {
-                        DefRelationshipProp relProp = defRelationshipProp;
-                        relProp.Delete();
+                        defRelationshipProp.Delete();
                     }
                     // add the new relation properties (i.e. replace with new as configured)
                     foreach (DefRelationshipProp relProp in relProps)
@@ -661,8 +659,7 @@ namespace FireStarter.BO.Generation
                     foreach (DefRelationshipProp defRelationshipProp in
                         foundRelationProps.ChildrenList().FindAll(e => true))
                     {
-                        DefRelationshipProp relProp = defRelationshipProp;
-                        relProp.Delete();
+                        defRelationshipProp.Delete();
                     }
                     // add the new relation properties (i.e. replace with new as configured)
                     foreach (DefRelationshipProp relProp in relProps)

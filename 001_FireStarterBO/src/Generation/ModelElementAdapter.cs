@@ -99,7 +99,7 @@ namespace FireStarter.BO.Generation
                 {
                     IModelKey modelKey = new ModelKey();
                     modelKey.KeyName = defKey.KeyName;
-                    ((IModelElement)modelKey).Parent = modelClass;
+                    modelKey.Parent = modelClass;
                     foreach (DefKeyProperty defKeyProperty in defKey.DefKeyProperties)
                     {
                         IModelProperty keyPropModelProperty = GetModelProperty(modelClass.Properties, defKeyProperty.PropertyName);

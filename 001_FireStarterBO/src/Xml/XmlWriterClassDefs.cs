@@ -72,9 +72,9 @@ namespace FireStarter.BO.Xml
             }
         }
 
-        private static void createSuperClassDefXml(XmlElement classDefElement, DefClass DefClass)
+        private static void createSuperClassDefXml(XmlElement classDefElement, DefClass defClass)
         {
-            DefSuperClassDesc superClassDesc = DefClass.SuperClassDesc;
+            DefSuperClassDesc superClassDesc = defClass.SuperClassDesc;
             // No superClass element is written unless a description exists, says it has a super
             // class and actually resolves one.
             if (superClassDesc == null) return;
@@ -127,9 +127,9 @@ namespace FireStarter.BO.Xml
             createLookupListXml(propertyDefElement, defProperty);
         }
 
-        private static void createPropRuleXml(XmlElement propDefElement, DefProperty DefProperty)
+        private static void createPropRuleXml(XmlElement propDefElement, DefProperty defProperty)
         {
-            DefPropRule propRule = DefProperty.PropRule;
+            DefPropRule propRule = defProperty.PropRule;
             if (propRule == null) return;
             if (!propRule.HasRule) return;
 
@@ -166,9 +166,9 @@ namespace FireStarter.BO.Xml
             }
         }
 
-        private static void createLookupListXml(XmlElement propDefElement, DefProperty DefProperty)
+        private static void createLookupListXml(XmlElement propDefElement, DefProperty defProperty)
         {
-            DefLookupList defLookupList = DefProperty.LookupListSource;
+            DefLookupList defLookupList = defProperty.LookupListSource;
             if (defLookupList == null) return;
             DefClass lookupClass = defLookupList.LookupClass;
 
@@ -222,9 +222,9 @@ namespace FireStarter.BO.Xml
             }
         }
 
-        private static void createKeyDefXml(XmlElement classDefElement, DefClass DefClass)
+        private static void createKeyDefXml(XmlElement classDefElement, DefClass defClass)
         {
-            DefKeys defKeys = DefClass.Keys;
+            DefKeys defKeys = defClass.Keys;
             foreach (DefKey defKey in defKeys)
             {
                 XmlElement keyDefElement = XmlUtilities.createXmlElement(classDefElement, "key");
@@ -251,9 +251,9 @@ namespace FireStarter.BO.Xml
             }
         }
 
-        private static void createPrimaryKeyXml(XmlElement classDefElement, DefClass DefClass)
+        private static void createPrimaryKeyXml(XmlElement classDefElement, DefClass defClass)
         {
-            DefPrimaryKey defPrimaryKey = DefClass.PrimaryKey;
+            DefPrimaryKey defPrimaryKey = defClass.PrimaryKey;
             // The primaryKey element is omitted when it has no properties, even if IsObjectID is
             // set.
             if (defPrimaryKey.DefKeyProperties.Count == 0) return;
@@ -427,19 +427,19 @@ namespace FireStarter.BO.Xml
                     XmlUtilities.setXmlAttribute(tabElement, "name", defUiFormTab.TabName);
                     // The form counts as populated if any tab produced at least one field. Tab
                     // elements are still created even when a tab writes nothing.
-                    defUiFormTabsXmlPopulated |= createUiFromColumnsXml(tabElement, defUiFormTab.FormColumns);
+                    defUiFormTabsXmlPopulated |= createUiFormColumnsXml(tabElement, defUiFormTab.FormColumns);
                 }
             }else
             {
                 //We just have one tab
                 DefUiFormTab defUiFormTab = defUiFormTabs[0];
-                defUiFormTabsXmlPopulated |= createUiFromColumnsXml(uiFormDefElement, defUiFormTab.FormColumns);
+                defUiFormTabsXmlPopulated |= createUiFormColumnsXml(uiFormDefElement, defUiFormTab.FormColumns);
             }
 
             return defUiFormTabsXmlPopulated;
         }
 
-        private static bool createUiFromColumnsXml(XmlElement parentElement, DefUiFormColumns defUiFormColumns)
+        private static bool createUiFormColumnsXml(XmlElement parentElement, DefUiFormColumns defUiFormColumns)
         {
             bool defUiFormColumnsPopulated = false;
             if (defUiFormColumns.Count == 0) return false;
@@ -500,13 +500,13 @@ namespace FireStarter.BO.Xml
                     XmlUtilities.setXmlAttribute(uiFormFieldDefElement, "assembly", defControlType.Assembly, "System.Windows.Forms");
                 }
 
-                DefControlMapperType defControlStrategyClass = defUiFormField.ControlMapperType;
-                if (defControlStrategyClass != null)
+                DefControlMapperType defControlMapperType = defUiFormField.ControlMapperType;
+                if (defControlMapperType != null)
                 {
-                    XmlUtilities.setXmlAttribute(uiFormFieldDefElement, "mapperType", defControlStrategyClass.TypeName, "(auto-select)");
+                    XmlUtilities.setXmlAttribute(uiFormFieldDefElement, "mapperType", defControlMapperType.TypeName, "(auto-select)");
                     // Likewise, either of the two listed assemblies counts as the default mapper
                     // assembly.
-                    XmlUtilities.setXmlAttribute(uiFormFieldDefElement, "mapperAssembly", defControlStrategyClass.Assembly, "Habanero.UI", "Habanero.UI.Forms");
+                    XmlUtilities.setXmlAttribute(uiFormFieldDefElement, "mapperAssembly", defControlMapperType.Assembly, "Habanero.UI", "Habanero.UI.Forms");
                 }
 
                 // The tooltip defaults to the property's description. A tooltip equal to that
