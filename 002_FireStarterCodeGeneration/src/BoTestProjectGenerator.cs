@@ -181,8 +181,7 @@ namespace FireStarter.CodeGeneration
             _projectFileManager.AddCodeFile(assemblyInfoFileName);
             foreach (ClassGenerator classGenerator in _generatedClasses.Values)
             {
-                ClassGenerator tempClassGenerator = classGenerator;
-                string fullFileName = Path.Combine(ProjectPath, tempClassGenerator.FileName);
+                string fullFileName = Path.Combine(ProjectPath, classGenerator.FileName);
                 _projectFileManager.AddCodeFile(fullFileName);
             }
 
@@ -190,8 +189,7 @@ namespace FireStarter.CodeGeneration
             // project file knows all the files.
             foreach (ClassGenerator classGenerator in _generatedClasses.Values)
             {
-                ClassGenerator tempClassGenerator = classGenerator;
-                tempClassGenerator.Compile();
+                classGenerator.Compile();
             }
         }
 

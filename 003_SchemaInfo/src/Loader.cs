@@ -12,8 +12,7 @@ namespace SchemaInfo
         public static DatabaseInfo GetSchemaInfo(IDbConnection connection, string catalogue, string schema)
         {
             SchemaInfoLoader schemaInfoLoader = null;
-            var type = connection.GetType();
-            var typeName = type.FullName;
+            var typeName = connection.GetType().FullName;
 
             // Most checks match substrings of the connection type's full name, using
             // current-culture case-insensitive comparison. The first match wins, so the order of

@@ -36,8 +36,7 @@ namespace SchemaInfo
         {
             // The restriction order follows the OLE DB TABLES rowset: catalog, schema, table name,
             // table type. "TABLE" leaves out views and system tables.
-            Guid tablesGuid = OleDbSchemaGuid.Tables;
-            DataTable schemaTable = GetSchemaTable(tablesGuid, new object[] { _databaseInfo.Catalog, _databaseInfo.Schema, null, "TABLE" });
+            DataTable schemaTable = GetSchemaTable(OleDbSchemaGuid.Tables, new object[] { _databaseInfo.Catalog, _databaseInfo.Schema, null, "TABLE" });
 
             // Add each table
             foreach (DataRow row in schemaTable.Rows)
@@ -54,9 +53,8 @@ namespace SchemaInfo
             }
 
             // Load relationships for each table
-            foreach (TableInfo myTableInfo in _databaseInfo.Tables)
+            foreach (TableInfo tableInfo in _databaseInfo.Tables)
             {
-                TableInfo tableInfo = myTableInfo;
                 LoadRelationships(tableInfo);
             }
         }
@@ -121,11 +119,10 @@ namespace SchemaInfo
         /// <param name="tableInfo">The table to load the foreign key information for</param>
         public override void LoadRelationships(TableInfo tableInfo)
         {
-            Guid schemaGuid = OleDbSchemaGuid.Foreign_Keys;
             // OLE DB FOREIGN_KEYS restrictions put the referenced (PK) table first and the
             // referencing (FK) table last. This call leaves the PK side open and filters on this
             // table as the referencing side, so it finds the keys this table owns.
-            DataTable schemaTable = GetSchemaTable(schemaGuid,
+            DataTable schemaTable = GetSchemaTable(OleDbSchemaGuid.Foreign_Keys,
                 new object[] { null, null, null, tableInfo.Catalog, tableInfo.Schema, tableInfo.TableName });
 
 

@@ -130,8 +130,7 @@ namespace FireStarter.CodeGeneration.Engine
             IModelProperty modelProperty = (IModelProperty)modelElement;
             CheckPropertyHasParent(modelProperty);
             IModelClass dmClass = (IModelClass)modelProperty.Parent;
-            bool isInPrimaryKey = CheckPropertyInPrimaryKey(dmClass, modelProperty, mustBeObjectID);
-            return isInPrimaryKey;
+            return CheckPropertyInPrimaryKey(dmClass, modelProperty, mustBeObjectID);
         }
 
         private static bool CheckPropertyInPrimaryKey(IModelClass dmClass, IModelProperty modelProperty, bool mustBeObjectID)
